@@ -8,7 +8,6 @@ using System;
 using Microsoft.Xna.Framework.Input;
 using Lordator.Models;
 using Lordator.Models.Resources;
-using Lordator.Models.Services;
 using Lordator.XNAEngine.Sounds;
 
 namespace Lordator.IBooks

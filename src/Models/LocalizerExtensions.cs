@@ -4,8 +4,6 @@
  */
 using System;
 
-using Java.Util;
-using Android.Content.Res;
 namespace Lordator.Models
 {
     public static class LocalizerExtensions

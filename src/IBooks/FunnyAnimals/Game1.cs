@@ -16,7 +16,6 @@ using Lordator.XNAEngine;
 using Lordator.Models;
 using Lordator.XNAEngine.Sounds;
 using Lordator.XNAEngine.Animations;
-using Lordator.XNAEngine.Effects;
 using System.Xml.Linq;
 using Lordator.IBooks.Scenes;
 using Microsoft.Xna.Framework.Media;

@@ -10,9 +10,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
 using Lordator.XNAEngine;
-using Lordator.XNAEngine.Effects;
 
-using Java.Lang;
 
 namespace Lordator.IBooks.Objects
 {

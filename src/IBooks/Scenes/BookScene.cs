@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Lordator.IBooks.Objects;
 using Lordator.Models;
 using Lordator.XNAEngine;
-using Lordator.XNAEngine.Games;
 using Lordator.XNAEngine.Scenes;
 using Lordator.XNAEngine.Sounds;
 using System.Linq;

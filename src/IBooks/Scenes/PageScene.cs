@@ -186,6 +186,9 @@ namespace Lordator.IBooks.Scenes
                         button.CanDraw = false;
                         button.OnClick += StartPuzzle;
                         break;
+                    case "Coloring":
+                        button.OnClick += StartColoring;
+                        break;
                     case "Menu":
                         button.OnClick += () => SceneManager.SetActiveScene("Menu", SceneTranslationModes.SlideToRight);
                         break;

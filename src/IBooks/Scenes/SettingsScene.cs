@@ -6,7 +6,6 @@
  * text from its tag.
  */
 using Lordator.IBooks.Helpers;
-using Lordator.IBooks.Services;
 using Lordator.Models;
 using Lordator.Models.Resources;
 using Lordator.XNAEngine;

@@ -5,14 +5,12 @@
  */
 using System;
 using System.Linq;
-using Lordator.XNAEngine.Services;
 using Lordator.XNAEngine;
 using Lordator.Models;
 using Lordator.Models.Resources;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Lordator.IBooks.Helpers;
-using Lordator.IBooks.Services;
 
 namespace Lordator.IBooks.Scenes
 {

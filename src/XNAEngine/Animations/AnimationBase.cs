@@ -4,6 +4,7 @@
  */
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
+using System.Xml.Linq;
 
 namespace Lordator.XNAEngine.Animations
 {
@@ -40,5 +41,21 @@ namespace Lordator.XNAEngine.Animations
         }
 
         public abstract void Update(RenderContext renderContext);
+
+        /// <summary>
+        /// Creates an animation from its XML element by its Type.
+        /// </summary>
+        public static AnimationBase Create(XElement xmldata)
+        {
+            switch (xmldata.Attribute("Type").Value)
+            {
+                case "FrameAnimation":
+                    return new FrameAnimation(xmldata);
+                case "PathAnimation":
+                    return new PathAnimation(xmldata);
+                default:
+                    return new SoundAnimation(xmldata);
+            }
+        }
     }
 }

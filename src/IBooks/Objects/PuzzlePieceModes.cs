@@ -1,0 +1,10 @@
+namespace Lordator.IBooks.Objects
+{
+    public enum PuzzlePieceModes
+    {
+        None,
+        InPlace,
+        InMove,
+        InGame
+    }
+}

@@ -1,0 +1,110 @@
+/*
+ * Stand-in for MonoGame's Android-only members: AndroidGameActivity, AndroidGameWindow with its
+ * resumer, and Game's static Activity (imported into the project that compiles the game with a
+ * static using). The activity also gives the desktop an Android Back key: Escape presses the Back
+ * button of a virtual SDL game controller for one frame, which MonoGame reads as GamePad Back.
+ */
+using System;
+using System.Runtime.InteropServices;
+using Android.App;
+using Android.OS;
+using Android.Views;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Microsoft.Xna.Framework
+{
+    public static class AndroidGame
+    {
+        /// <summary>
+        /// Game's static Activity: the activity that runs the game.
+        /// </summary>
+        public static AndroidGameActivity Activity { get; internal set; }
+    }
+
+    public class AndroidGameActivity : Activity
+    {
+        private const string Sdl = "libSDL2-2.0.so.0";
+        private const int JoystickTypeGameController = 1;
+        private const uint KeyDownEvent = 0x300;
+        private const uint ControllerButtonDownEvent = 0x651;
+        private const int EscapeKey = 27;
+        private const int BackButton = 4;
+
+        private delegate int EventFilter(IntPtr userdata, IntPtr sdlEvent);
+
+        [DllImport(Sdl)]
+        private static extern int SDL_JoystickAttachVirtual(int type, int naxes, int nbuttons, int nhats);
+
+        [DllImport(Sdl)]
+        private static extern IntPtr SDL_JoystickOpen(int deviceIndex);
+
+        [DllImport(Sdl)]
+        private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
+
+        [DllImport(Sdl)]
+        private static extern void SDL_AddEventWatch(EventFilter filter, IntPtr userdata);
+
+        private static EventFilter _backKeyWatch;
+        private static IntPtr _backJoystick;
+
+        protected override void OnCreate(Bundle bundle)
+        {
+            AndroidGame.Activity = this;
+            base.OnCreate(bundle);
+        }
+
+        /// <summary>
+        /// Showing the game's view: the game and SDL exist now, so the Back key is attached.
+        /// </summary>
+        public override void SetContentView(View view)
+        {
+            base.SetContentView(view);
+            if (_backKeyWatch != null) return;
+            var device = SDL_JoystickAttachVirtual(JoystickTypeGameController, 6, 15, 0);
+            _backJoystick = SDL_JoystickOpen(device);
+            _backKeyWatch = WatchBackKey;
+            SDL_AddEventWatch(_backKeyWatch, IntPtr.Zero);
+        }
+
+        private static int WatchBackKey(IntPtr userdata, IntPtr sdlEvent)
+        {
+            var type = (uint)Marshal.ReadInt32(sdlEvent);
+            if (type == KeyDownEvent && Marshal.ReadByte(sdlEvent, 13) == 0 && Marshal.ReadInt32(sdlEvent, 20) == EscapeKey)
+                SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 1);
+            else if (type == ControllerButtonDownEvent && Marshal.ReadByte(sdlEvent, 12) == BackButton)
+                SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 0);
+            return 1;
+        }
+    }
+
+    /// <summary>
+    /// Shows a wait picture while Android gives the game back its lost graphics; the desktop
+    /// never loses them, so it is only held.
+    /// </summary>
+    public class ResumeManager
+    {
+        public ResumeManager(IServiceProvider services, SpriteBatch spriteBatch, string resumeTextureName,
+                             float rotateSpeed, float rotateAngle)
+        {
+            ResumeTextureName = resumeTextureName;
+        }
+
+        public string ResumeTextureName { get; private set; }
+    }
+
+    public class AndroidGameWindow
+    {
+        public GameWindow Window { get; private set; }
+        public ResumeManager Resumer { get; private set; }
+
+        public static explicit operator AndroidGameWindow(GameWindow window)
+        {
+            return new AndroidGameWindow { Window = window };
+        }
+
+        public void SetResumer(ResumeManager resumer)
+        {
+            Resumer = resumer;
+        }
+    }
+}
