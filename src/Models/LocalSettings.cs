@@ -16,7 +16,12 @@ namespace Lordator.Models
 
         private static string FilePath
         {
-            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "LocalSettings.xml"); }
+            get
+            {
+                var folder = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData,
+                                                       Environment.SpecialFolderOption.Create);
+                return Path.Combine(folder, "FunnyAnimals.settings.xml");
+            }
         }
 
         public static void InitLocalSettings()

@@ -91,6 +91,7 @@ namespace play.billing.v3
         {
             if (request is GetPurchases)
                 return new GetPurchasesResponse { Success = true, PurchasedItems = new List<string>() };
+            Console.WriteLine("The store stand-in does not sell " + ((Buy)request).Sku);
             return new Response { Success = false };
         }
     }
