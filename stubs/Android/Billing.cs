@@ -57,9 +57,9 @@ namespace play.billing.v3
         private readonly IPlayListener _listener;
 
         /// <summary>
-        /// The store's answer to each request; nothing is ever bought.
+        /// Answers the requests in place of the stand-in's own answer, that nothing is bought.
         /// </summary>
-        public static Func<Request, Response> Store { get; set; } = Unpaid;
+        public static Func<Request, Response> Store { get; set; }
 
         public bool Connected { get; private set; }
 
@@ -77,7 +77,7 @@ namespace play.billing.v3
 
         public Task<T> SendRequest<T>(Request request) where T : Response
         {
-            return Task.FromResult((T)Store(request));
+            return Task.FromResult((T)(Store ?? Unpaid)(request));
         }
 
         public void Dispose()

@@ -5,6 +5,7 @@
  * button of a virtual SDL game controller for one frame, which MonoGame reads as GamePad Back.
  */
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Android.App;
 using Android.OS;
@@ -54,11 +55,17 @@ namespace Microsoft.Xna.Framework
         }
 
         /// <summary>
-        /// Showing the game's view: the game and SDL exist now, so the Back key is attached.
+        /// Showing the game's view: the game and SDL exist now. As on Android, the game gets the
+        /// whole screen from the start, and the Back key is attached.
         /// </summary>
         public override void SetContentView(View view)
         {
             base.SetContentView(view);
+            var game = (Game)typeof(Game).GetProperty("Instance", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var graphics = (GraphicsDeviceManager)game.Services.GetService(typeof(IGraphicsDeviceManager));
+            var screen = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
+            graphics.PreferredBackBufferWidth = screen.Width;
+            graphics.PreferredBackBufferHeight = screen.Height;
             if (_backKeyWatch != null) return;
             var device = SDL_JoystickAttachVirtual(JoystickTypeGameController, 6, 15, 0);
             _backJoystick = SDL_JoystickOpen(device);

@@ -28,7 +28,7 @@ namespace Lordator.IBooks.Objects
         public bool IsActive { get; set; }
 
         /// <summary>
-        /// Setting it shows the piece and moves it there.
+        /// Setting it moves the piece there.
         /// </summary>
         public Vector2 WaitPosition
         {
@@ -36,7 +36,6 @@ namespace Lordator.IBooks.Objects
             set
             {
                 _waitPosition = value;
-                CanDraw = true;
                 Mode = PuzzlePieceModes.InMove;
             }
         }
@@ -62,9 +61,11 @@ namespace Lordator.IBooks.Objects
             }
         }
 
+        /// <summary>
+        /// Moves the piece out of the view, to the right.
+        /// </summary>
         public void MoveOut()
         {
-            CanDraw = false;
             Translate(SceneManager.RenderContext.ViewSize.X, Offset.Y);
         }
 

@@ -64,6 +64,7 @@ namespace Lordator.IBooks.Scenes
         public override void Activated()
         {
             _puzzleScene = RenderTarget;
+            var firstTime = _puzzleSprite == null;
             if (_puzzleSprite == null)
             {
                 _puzzleSprite = new GameSprite(_puzzleScene);
@@ -88,7 +89,7 @@ namespace Lordator.IBooks.Scenes
                 pp.Scale(scale);
                 pp.Translate(pp.Offset);
                 pp.Mode = PuzzlePieceModes.InPlace;
-                pp.OnEnter += () =>
+                if (firstTime) pp.OnEnter += () =>
                     {
                         if (pp.Mode == PuzzlePieceModes.InGame)
                         {
@@ -97,7 +98,7 @@ namespace Lordator.IBooks.Scenes
                             pp.IsActive = true;
                         }
                     };
-                pp.OnClick += () =>
+                if (firstTime) pp.OnClick += () =>
                     {
                         if (pp.Mode == PuzzlePieceModes.InMove)
                         {
@@ -113,15 +114,15 @@ namespace Lordator.IBooks.Scenes
                             pp.CheckPosition();
                         }
                     };
-                pp.OnLeave += () =>
+                if (firstTime) pp.OnLeave += () =>
                     {
                         if (pp.Mode == PuzzlePieceModes.InGame && pp.IsActive)
                         {
                             pp.CheckPosition();
                         }
                     };
-                pp.Placed += pp_Placed;
-                pp.Wrong += pp_Wrong;
+                if (firstTime) pp.Placed += pp_Placed;
+                if (firstTime) pp.Wrong += pp_Wrong;
 
             }
             SoundsProvider.PlaySound("startgameSound".Localize());
