@@ -32,7 +32,7 @@ namespace Lordator.XNAEngine
         {
             var touches = renderContext.TouchPositions;
             var isTouched = touches.Count > 0;
-            var inside = CanDraw ? touches.Where(Contains).ToList() : touches.Take(0).ToList();
+            var inside = touches.Where(p => CanDraw && Contains(p)).ToList();
             if (!Touch.IsPressed)
             {
                 if (isTouched && !_wasTouched && inside.Count > 0)
