@@ -143,7 +143,7 @@ namespace Tests
             TapAndWait(pieces[0]);
             Assert.Equal(2, pieces.Count(p => p.Mode == PuzzlePieceModes.InMove));
             var wrongDone = false;
-            while (pieces.Any(p => p.Mode != PuzzlePieceModes.InPlace))
+            for (var round = 0; round < 100 && pieces.Any(p => p.Mode != PuzzlePieceModes.InPlace); round++)
             {
                 Frames(5);
                 var piece = Run(() => pieces.FirstOrDefault(p => p.Mode == PuzzlePieceModes.InGame));

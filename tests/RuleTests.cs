@@ -115,11 +115,13 @@ namespace Tests
         public void SoundsOfAListPlayOneAfterAnother()
         {
             Run(() => SoundsProvider.PlaySounds(new List<string> { "en_hello", "unknown", "en_where" }));
-            Assert.Equal("en_hello", Run(() => SoundsProvider.QueuedSound));
-            Frames(20);
-            Assert.Equal("en_where", Run(() => SoundsProvider.QueuedSound));
-            Frames(20);
-            Assert.Null(Run(() => SoundsProvider.QueuedSound));
+            var played = new List<string> { Run(() => SoundsProvider.QueuedSound) };
+            for (var frame = 0; frame < 100 && played[played.Count - 1] != null; frame++)
+            {
+                var sound = Run(() => SoundsProvider.QueuedSound);
+                if (sound != played[played.Count - 1]) played.Add(sound);
+            }
+            Assert.Equal(new[] { "en_hello", "en_where", null }, played);
         }
 
         [Fact]

@@ -2,7 +2,7 @@
  * Stand-in for MonoGame's Android-only members: AndroidGameActivity, AndroidGameWindow with its
  * resumer, and Game's static Activity (imported into the project that compiles the game with a
  * static using). The activity also gives the desktop an Android Back key: Escape presses the Back
- * button of a virtual SDL game controller for one frame, which MonoGame reads as GamePad Back.
+ * button of a virtual SDL game controller for one update, which MonoGame reads as GamePad Back.
  */
 using System;
 using System.Reflection;
@@ -27,7 +27,6 @@ namespace Microsoft.Xna.Framework
         private const string Sdl = "libSDL2-2.0.so.0";
         private const int JoystickTypeGameController = 1;
         private const uint KeyDownEvent = 0x300;
-        private const uint ControllerButtonDownEvent = 0x651;
         private const int EscapeKey = 27;
         private const int BackButton = 4;
 
@@ -43,10 +42,33 @@ namespace Microsoft.Xna.Framework
         private static extern int SDL_JoystickSetVirtualButton(IntPtr joystick, int button, byte value);
 
         [DllImport(Sdl)]
+        private static extern void SDL_JoystickUpdate();
+
+        [DllImport(Sdl)]
         private static extern void SDL_AddEventWatch(EventFilter filter, IntPtr userdata);
 
         private static EventFilter _backKeyWatch;
         private static IntPtr _backJoystick;
+        private static bool _isBackPressed;
+
+        /// <summary>
+        /// Runs after the game's own update: a pressed Back is released, so that the game sees it
+        /// in one update, as Android's Back key.
+        /// </summary>
+        private class BackKeyRelease : GameComponent
+        {
+            public BackKeyRelease(Game game) : base(game)
+            {
+            }
+
+            public override void Update(GameTime gameTime)
+            {
+                if (!_isBackPressed) return;
+                _isBackPressed = false;
+                SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 0);
+                SDL_JoystickUpdate();
+            }
+        }
 
         protected override void OnCreate(Bundle bundle)
         {
@@ -71,15 +93,17 @@ namespace Microsoft.Xna.Framework
             _backJoystick = SDL_JoystickOpen(device);
             _backKeyWatch = WatchBackKey;
             SDL_AddEventWatch(_backKeyWatch, IntPtr.Zero);
+            game.Components.Add(new BackKeyRelease(game));
         }
 
         private static int WatchBackKey(IntPtr userdata, IntPtr sdlEvent)
         {
-            var type = (uint)Marshal.ReadInt32(sdlEvent);
-            if (type == KeyDownEvent && Marshal.ReadByte(sdlEvent, 13) == 0 && Marshal.ReadInt32(sdlEvent, 20) == EscapeKey)
+            if ((uint)Marshal.ReadInt32(sdlEvent) == KeyDownEvent && Marshal.ReadByte(sdlEvent, 13) == 0 &&
+                Marshal.ReadInt32(sdlEvent, 20) == EscapeKey)
+            {
                 SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 1);
-            else if (type == ControllerButtonDownEvent && Marshal.ReadByte(sdlEvent, 12) == BackButton)
-                SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 0);
+                _isBackPressed = true;
+            }
             return 1;
         }
     }
