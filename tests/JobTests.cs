@@ -58,6 +58,17 @@ namespace Tests
             Tap(sprite);
             Frames(3);
         }
+
+        /// <summary>
+        /// Taps the button of Page01 in puzzle mode and answers the scene it opens.
+        /// </summary>
+        private static T FromPuzzleMode<T>(string action) where T : GameScene
+        {
+            var page = Open<PageScene>("Page01");
+            Run(() => page.BookPageMode = PageMode.Puzzle);
+            TapAndWait(Button(page, action));
+            return Run(() => (T)SceneManager.ActiveScene);
+        }
         #endregion
 
         [Fact]
@@ -134,10 +145,7 @@ namespace Tests
         [Fact]
         public void PuzzlePiecesSnapOntoTheirPlaceOrGoBackAndTheLastGivesLevelThree()
         {
-            var page = Open<PageScene>("Page01");
-            Run(() => page.BookPageMode = PageMode.Puzzle);
-            TapAndWait(Button(page, "Puzzle"));
-            var puzzle = Run(() => (PuzzleScene)SceneManager.ActiveScene);
+            var puzzle = FromPuzzleMode<PuzzleScene>("Puzzle");
             var pieces = puzzle.SceneObjects2D.OfType<PuzzlePiece>().ToList();
             Assert.Equal(12, pieces.Count);
             TapAndWait(pieces[0]);
@@ -173,10 +181,7 @@ namespace Tests
         [Fact]
         public void ColoringFillsTheTouchedAreaOnly()
         {
-            var page = Open<PageScene>("Page01");
-            Run(() => page.BookPageMode = PageMode.Puzzle);
-            TapAndWait(Button(page, "Coloring"));
-            var coloring = Run(() => (ColoringScene)SceneManager.ActiveScene);
+            var coloring = FromPuzzleMode<ColoringScene>("Coloring");
             var picture = (GameSpriteTouchable)coloring.SceneObjects2D[0];
             var scale = SceneManager.RenderContext.DeviceScale;
             Func<Vector2, Color> pixel = point => Run(() =>
