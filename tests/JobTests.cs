@@ -171,11 +171,20 @@ namespace Tests
             Assert.Equal(3, Run(() => Settings.GetPageLevel(1)));
         }
 
+        /// <summary>
+        /// A finger on the device's screen: pressed on the piece, moved in small steps to the target, lifted.
+        /// </summary>
         private static void Drag(GameSprite piece, Vector2 target)
         {
             var grip = new Vector2(128);
             var start = Run(() => piece.WorldPosition);
-            Touch(Enumerable.Range(0, 41).Select(i => Vector2.Lerp(start, target, i / 40f) + grip).ToArray());
+            var steps = (int)(Vector2.Distance(start, target) / 96) + 1;
+            for (var i = 0; i <= steps; i++)
+            {
+                var point = (Vector2.Lerp(start, target, i / (float)steps) + grip) * SceneManager.RenderContext.DeviceScale;
+                Xdotool($"mousemove {(int)point.X} {(int)point.Y}" + (i == 0 ? " mousedown 1" : ""));
+            }
+            Xdotool("mouseup 1");
         }
 
         [Fact]

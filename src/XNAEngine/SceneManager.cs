@@ -8,7 +8,6 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 using Lordator.XNAEngine.Scenes;
 using Lordator.XNAEngine.Sounds;
@@ -150,7 +149,7 @@ namespace Lordator.XNAEngine
         }
 
         /// <summary>
-        /// This frame's touches in view units; a held left mouse button counts as one touch.
+        /// This frame's touches in view units.
         /// </summary>
         private static void ReadTouches()
         {
@@ -161,9 +160,6 @@ namespace Lordator.XNAEngine
                 if (touch.State == TouchLocationState.Pressed || touch.State == TouchLocationState.Moved)
                     RenderContext.TouchPositions.Add(touch.Position / scale);
             }
-            var mouse = Mouse.GetState();
-            if (mouse.LeftButton == ButtonState.Pressed)
-                RenderContext.TouchPositions.Add(new Vector2(mouse.X, mouse.Y) / scale);
         }
         #endregion
     }

@@ -3,6 +3,7 @@
  * resumer, and Game's static Activity (imported into the project that compiles the game with a
  * static using). The activity also gives the desktop an Android Back key: Escape presses the Back
  * button of a virtual SDL game controller for one update, which MonoGame reads as GamePad Back.
+ * A held left mouse button is the finger: SDL's mouse events reach TouchPanel as one touch.
  */
 using System;
 using System.Reflection;
@@ -11,6 +12,7 @@ using Android.App;
 using Android.OS;
 using Android.Views;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace Microsoft.Xna.Framework
 {
@@ -29,6 +31,10 @@ namespace Microsoft.Xna.Framework
         private const uint KeyDownEvent = 0x300;
         private const int EscapeKey = 27;
         private const int BackButton = 4;
+        private const uint MouseMotionEvent = 0x400;
+        private const uint MouseButtonDownEvent = 0x401;
+        private const uint MouseButtonUpEvent = 0x402;
+        private const int LeftButton = 1;
 
         private delegate int EventFilter(IntPtr userdata, IntPtr sdlEvent);
 
@@ -47,9 +53,10 @@ namespace Microsoft.Xna.Framework
         [DllImport(Sdl)]
         private static extern void SDL_AddEventWatch(EventFilter filter, IntPtr userdata);
 
-        private static EventFilter _backKeyWatch;
+        private static EventFilter _inputWatch;
         private static IntPtr _backJoystick;
         private static bool _isBackPressed;
+        private static Action<int, TouchLocationState, Vector2> _addTouch;
 
         /// <summary>
         /// Runs after the game's own update: a pressed Back is released, so that the game sees it
@@ -78,7 +85,7 @@ namespace Microsoft.Xna.Framework
 
         /// <summary>
         /// Showing the game's view: the game and SDL exist now. As on Android, the game gets the
-        /// whole screen from the start, and the Back key is attached.
+        /// whole screen from the start, and the Back key and the finger are attached.
         /// </summary>
         public override void SetContentView(View view)
         {
@@ -88,15 +95,18 @@ namespace Microsoft.Xna.Framework
             var screen = GraphicsAdapter.DefaultAdapter.CurrentDisplayMode;
             graphics.PreferredBackBufferWidth = screen.Width;
             graphics.PreferredBackBufferHeight = screen.Height;
-            if (_backKeyWatch != null) return;
+            if (_inputWatch != null) return;
             var device = SDL_JoystickAttachVirtual(JoystickTypeGameController, 6, 15, 0);
             _backJoystick = SDL_JoystickOpen(device);
-            _backKeyWatch = WatchBackKey;
-            SDL_AddEventWatch(_backKeyWatch, IntPtr.Zero);
+            _addTouch = (Action<int, TouchLocationState, Vector2>)typeof(TouchPanel)
+                .GetMethod("AddEvent", BindingFlags.NonPublic | BindingFlags.Static, new[] { typeof(int), typeof(TouchLocationState), typeof(Vector2) })
+                .CreateDelegate(typeof(Action<int, TouchLocationState, Vector2>));
+            _inputWatch = WatchInput;
+            SDL_AddEventWatch(_inputWatch, IntPtr.Zero);
             game.Components.Add(new BackKeyRelease(game));
         }
 
-        private static int WatchBackKey(IntPtr userdata, IntPtr sdlEvent)
+        private static int WatchInput(IntPtr userdata, IntPtr sdlEvent)
         {
             if ((uint)Marshal.ReadInt32(sdlEvent) == KeyDownEvent && Marshal.ReadByte(sdlEvent, 13) == 0 &&
                 Marshal.ReadInt32(sdlEvent, 20) == EscapeKey)
@@ -104,7 +114,23 @@ namespace Microsoft.Xna.Framework
                 SDL_JoystickSetVirtualButton(_backJoystick, BackButton, 1);
                 _isBackPressed = true;
             }
+            WatchFinger(sdlEvent);
             return 1;
+        }
+
+        /// <summary>
+        /// The left mouse button pressed, moved while held and released: the finger's touch.
+        /// </summary>
+        private static void WatchFinger(IntPtr sdlEvent)
+        {
+            var type = (uint)Marshal.ReadInt32(sdlEvent);
+            var position = new Vector2(Marshal.ReadInt32(sdlEvent, 20), Marshal.ReadInt32(sdlEvent, 24));
+            if (type == MouseButtonDownEvent && Marshal.ReadByte(sdlEvent, 16) == LeftButton)
+                _addTouch(LeftButton, TouchLocationState.Pressed, position);
+            else if (type == MouseMotionEvent && (Marshal.ReadInt32(sdlEvent, 16) & LeftButton) != 0)
+                _addTouch(LeftButton, TouchLocationState.Moved, position);
+            else if (type == MouseButtonUpEvent && Marshal.ReadByte(sdlEvent, 16) == LeftButton)
+                _addTouch(LeftButton, TouchLocationState.Released, position);
         }
     }
 
