@@ -14,6 +14,7 @@ using Lordator.XNAEngine;
 using Lordator.XNAEngine.Animations;
 using Lordator.XNAEngine.Scenes;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Media;
 using play.billing.v3;
 using Xunit;
 using static Tests.Device;
@@ -191,6 +192,7 @@ namespace Tests
         public void ColoringFillsTheTouchedAreaOnly()
         {
             var coloring = FromPuzzleMode<ColoringScene>("Coloring");
+            Assert.Equal(MediaState.Playing, Run(() => MediaPlayer.State));
             var picture = (GameSpriteTouchable)coloring.SceneObjects2D[0];
             var scale = SceneManager.RenderContext.DeviceScale;
             Func<Vector2, Color> pixel = point => Run(() =>

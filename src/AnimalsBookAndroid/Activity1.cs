@@ -138,6 +138,16 @@ namespace AnimalsBookAndroid
                 {
                     m_service.Dispose();
                 }
+                CommonNavigationActions.OnNavigateToLordatorWebSite -= CommonNavigationActions_OnNavigateToLordatorWebSite;
+                CommonNavigationActions.OnNavigateToLordatorAllWrite -= CommonNavigationActions_OnNavigateToLordatorAllWrite;
+                CommonNavigationActions.OnNavigateToLordatorDice -= CommonNavigationActions_OnNavigateToLordatorDice;
+                CommonNavigationActions.OnNavigateToWindowsPhone -= CommonNavigationActions_OnNavigateToWindowsPhone;
+                CommonNavigationActions.OnNavigateToWindowsStore -= CommonNavigationActions_OnNavigateToWindowsStore;
+                CommonNavigationActions.OnNavigateToAppStore -= CommonNavigationActions_OnNavigateToAppStore;
+                CommonNavigationActions.OnNavigateToRate -= CommonNavigationActions_OnNavigateToRate;
+                CommonNavigationActions.OnEmail -= CommonNavigationActions_OnEmail;
+                CommonNavigationActions.OnNavigateToFb -= CommonNavigationActions_OnNavigateToFb;
+                StoreManager.PurchaseRequired -= StoreManager_PurchaseRequired;
                 base.OnDestroy();
             }
 

@@ -8,7 +8,8 @@ namespace Lordator.XNAEngine
         public static XDocument LoadDocument(string path)
         {
 #if ANDROID
-            return XDocument.Load(Game.Activity.Assets.Open(path));
+            using (var stream = Game.Activity.Assets.Open(path))
+                return XDocument.Load(stream);
 #else
             return XDocument.Load(path);
 #endif

@@ -69,6 +69,7 @@ namespace Lordator.IBooks.Scenes
 
         public override void Activated()
         {
+            base.Activated();
             _coloringTexture = RenderTarget;
             _colorsArray = new Color[_coloringTexture.Width * _coloringTexture.Height];
             _coloringTexture.GetData<Color>(_colorsArray);
