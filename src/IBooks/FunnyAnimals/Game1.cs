@@ -112,7 +112,7 @@ namespace Lordator.IBooks.FunnyAnimals
             // Height over width of the viewport: a 1024x768 screen gives 0.75 and takes the 4:3
             // branch with a 1152x896 view, while 1280x720 gives 0.5625 and keeps the 16:9 branch
             // with a 1280x768 view.
-            var aspectRatio = (float)GraphicsDevice.Viewport.Height / (float)GraphicsDevice.Viewport.Width;
+            var aspectRatio = (float)GraphicsDevice.Viewport.Height / GraphicsDevice.Viewport.Width;
             if (aspectRatio > 0.66)
             {
                 _aspectRatioMod = "43";

@@ -82,8 +82,8 @@ namespace Lordator.IBooks.Scenes
                     _colorsArray[i] = Color.Black;
                     continue;
                 }
-                var opinion = sum*0.00125; //=sum/800
-                _colorsArray[i] = new Color(Vector3.One*(float)Math.Pow(opinion,0.25));
+                var brightness = sum*0.00125; //=sum/800
+                _colorsArray[i] = new Color(Vector3.One*(float)Math.Pow(brightness,0.25));
             }
             _coloringTexture.SetData<Color>(_colorsArray);//applying modifications
 
